@@ -186,7 +186,7 @@ namespace FileSearch {
             this.dgvResults.Name = "dgvResults";
             this.dgvResults.ReadOnly = true;
             this.dgvResults.RowHeadersWidth = 20;
-            this.dgvResults.RowTemplate.Height = 15;
+            this.dgvResults.RowTemplate.Height = 18;
             this.dgvResults.Size = new System.Drawing.Size(891, 357);
             this.dgvResults.TabIndex = 0;
             this.dgvResults.TabStop = false;
