@@ -10,66 +10,8 @@ namespace FileSearch.Tests
    /// <summary>
    /// Searches a tree made for the test through the window, as a user does.
    /// </summary>
-   public class SearchTests : IDisposable
+   public class SearchTests : WindowTest
    {
-      private FormMain gfmMain = ProgramHarness.Start();
-      private string gsRoot = ProgramHarness.NewFolder();
-
-      public SearchTests()
-      {
-         MakeFile("alpha.txt", 10);
-         MakeFile("alpha beta.log", 2000);
-         MakeFile("gamma", 0);
-         MakeFile(".dot", 1);
-         MakeFile("sub/alpha.doc", 5000);
-         MakeFile(".hid/alpha.txt", 1);
-         File.SetLastWriteTime(Path.Combine(gsRoot, "alpha.txt"), new DateTime(2000, 1, 1, 12, 0, 0));
-      }
-
-      public void Dispose()
-      {
-         gfmMain.Dispose();
-      }
-
-      private void MakeFile(string sName, int nSize)
-      {
-         string sPath = Path.Combine(gsRoot, sName);
-         Directory.CreateDirectory(Path.GetDirectoryName(sPath));
-         File.WriteAllBytes(sPath, new byte[nSize]);
-      }
-
-      private Control Ctrl(string sName)
-      {
-         return gfmMain.Controls[sName];
-      }
-
-      private DataGridView Grid()
-      {
-         return ProgramHarness.Get<DataGridView>(gfmMain, "dgvResults");
-      }
-
-      /// <summary>
-      /// A new search with the name and extension given, in the test's tree; aSetup sets the rest.
-      /// Returns the results as paths under the tree, sorted.
-      /// </summary>
-      private string Search(string sName, string sExt, Action aSetup = null, params string[] lsAnswers)
-      {
-         gfmMain.SetNewSearch();
-         ((RadioButton)Ctrl("grbSearchMode").Controls["rdbSmAllWords"]).Checked = true;
-         Ctrl("cbxFileName").Text = sName;
-         Ctrl("cbxFileExt").Text = sExt;
-         Ctrl("cbxPath").Text = gsRoot;
-         if(aSetup != null) aSetup();
-         ProgramHarness.Answering(() => ((Button)Ctrl("btnSearch")).PerformClick(), lsAnswers);
-         List<string> lsFound = new List<string>();
-         foreach(DataGridViewRow dgvrCur in Grid().Rows) {
-            string sFull = Path.Combine((string)dgvrCur.Cells[1].Value, (string)dgvrCur.Cells[0].Value);
-            lsFound.Add(sFull.Substring(gsRoot.Length + 1));
-         }
-         lsFound.Sort(StringComparer.Ordinal);
-         return string.Join("|", lsFound);
-      }
-
       [Fact]
       public void SearchFindsTheNamesInTheTreeAndCountsThemInTheTitle()
       {
