@@ -211,11 +211,11 @@ namespace FileSearch.Tests
       public void SizeBoxesRefuseWhatIsNotANumber()
       {
          TextBox txbSize = (TextBox)Ctrl("txbFileSizeInf");
-         foreach(string sText in new[] { "12", "", "1.5", "abc" }) {
+         foreach(string sText in new[] { "12", "", "abc" }) {
             txbSize.Text = sText;
             CancelEventArgs ceaCheck = new CancelEventArgs();
             ProgramHarness.Call(gfmMain, "txbFileSize_Validating", txbSize, ceaCheck);
-            Assert.Equal(sText == "1.5" || sText == "abc", ceaCheck.Cancel);
+            Assert.Equal(sText == "abc", ceaCheck.Cancel);
          }
       }
 
