@@ -153,8 +153,10 @@ namespace FileSearch.Tests
       public void ReloadShowsTheListsAndReinitPutsTheDefaultsBack()
       {
          File.AppendAllText(Program.gsNamesList, "report\n");
+         File.AppendAllText(Program.gsDirectoriesList, "%HOME%/${lang:colLabelFile}\n");
          Menu("tsmiItemReloadSettings");
          Assert.Contains("report", ((ComboBox)Ctrl("cbxFileName")).Items.Cast<string>());
+         Assert.Contains(Environment.GetEnvironmentVariable("HOME") + "/File", ((ComboBox)Ctrl("cbxPath")).Items.Cast<string>());
 
          Menu("tsmiItemReinitSettings", "Cancel");
          Assert.Contains("report", File.ReadAllText(Program.gsNamesList));
