@@ -79,8 +79,7 @@ namespace FileSearch
          FileAttributes oFA = fsiCur.Attributes;
          if(!gbHiddenSystem && (oFA & (FileAttributes.Hidden | FileAttributes.System)) != 0) return false;
 
-         string sName = fsiCur.Name;
-         string sLowName = sName.ToLower();
+         string sLowName = fsiCur.Name.ToLower();
          if(IsNameMatch(sLowName) == gbInvertName) return false;
          if(gfmMain.gloSearchExt.Count > 0 && IsExtMatch(sLowName) == gbInvertExt) return false;
 
@@ -94,7 +93,7 @@ namespace FileSearch
          if(gfmMain.gnFileDateType == 1) dtDate = fsiCur.CreationTime;
          if((gbFileDateSup || gbFileDateInf) && IsDateMatch(dtDate.Date) == gbInvertDate) return false;
 
-         gloRows.Add(GetRow(fsiCur, bIsDirectory, sLowName, nSize));
+         gloRows.Add(GetRow(fsiCur, oFA, bIsDirectory, sLowName, nSize));
          if(gloRows.Count >= gnBatchSize) {
             gfmMain.ResultsAddIntoBuffer(gloRows);
             gloRows.Clear();
@@ -154,7 +153,7 @@ namespace FileSearch
       /// <summary>
       /// One row in FormMain's eColResults order.
       /// </summary>
-      private object[] GetRow(FileSystemInfo fsiCur, bool bIsDirectory, string sLowName, long nSize)
+      private object[] GetRow(FileSystemInfo fsiCur, FileAttributes oFA, bool bIsDirectory, string sLowName, long nSize)
       {
          string sType;
          object oSizeHuman = null;
@@ -179,7 +178,7 @@ namespace FileSearch
 
          string sAttributs = string.Empty;
          for(int nA = 0; nA < gfmMain.gsFileAttrFa.Length; nA++) {
-            if((fsiCur.Attributes & gfmMain.gsFileAttrFa[nA]) == gfmMain.gsFileAttrFa[nA]) {
+            if((oFA & gfmMain.gsFileAttrFa[nA]) == gfmMain.gsFileAttrFa[nA]) {
                sAttributs += gfmMain.gsFileAttrLetter[nA];
             } else {
                sAttributs += "-";
