@@ -97,14 +97,13 @@ namespace FileSearch
          FileAttributes oFA;
          foreach(string sDir in lsDir) {
             try {
-               // Reparse points are still entered when hidden or system, since their attribute
-               // test is skipped here.
+               // Links and junctions (reparse points) are not entered: one that points back to an
+               // ancestor would repeat the walk without end.
+               oFA = File.GetAttributes(sDir);
+               if((oFA & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint) continue;
                if((gnOptions & (int)Options.IncludeHiddenAndSystem) != (int)Options.IncludeHiddenAndSystem) {
-                  oFA = File.GetAttributes(sDir);
-                  if((oFA & FileAttributes.ReparsePoint) != FileAttributes.ReparsePoint) {
-                     if((oFA & FileAttributes.Hidden) == FileAttributes.Hidden) continue;
-                     if((oFA & FileAttributes.System) == FileAttributes.System) continue;
-                  }
+                  if((oFA & FileAttributes.Hidden) == FileAttributes.Hidden) continue;
+                  if((oFA & FileAttributes.System) == FileAttributes.System) continue;
                }
 
                if(SearchInto(sDir)) return true;

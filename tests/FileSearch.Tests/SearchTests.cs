@@ -15,6 +15,8 @@ namespace FileSearch.Tests
       [Fact]
       public void SearchFindsTheNamesInTheTreeAndCountsThemInTheTitle()
       {
+         // A link back to an ancestor is not walked into.
+         System.Diagnostics.Process.Start("ln", "-s .. " + Path.Combine(gsRoot, "sub", "loop")).WaitForExit();
          Assert.Equal("alpha beta.log|alpha.txt|sub/alpha.doc", Search("alpha", "All files (*)"));
          Assert.StartsWith("Search done: 3 elements found in ", gfmMain.Text);
       }
