@@ -2638,7 +2638,7 @@ namespace FileSearch {
             try {
                 lib_Shell.DocumentOpen(sCsvPath);
             } catch (Exception fault) {
-                string[] sSafePath = { sCsvPath.Replace("\\n","\\0n"), };
+                string[] sSafePath = { sCsvPath, };
                 Program.gLibLog.CatchError(lib_Config.GetLocaleString("errExportFailed", sSafePath), fault);
             }
         }

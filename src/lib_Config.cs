@@ -276,14 +276,14 @@ namespace FileSearch
          if(null != sParameters) {
             for(int n = 0; n < sParameters.Length; n++) {
                // Backslashes in parameters are escaped to "\/" so a "\n" inside a parameter is not
-               // turned into a newline. Line 774 restores them after all placeholders are filled.
+               // turned into a newline. They are restored after the newlines are replaced below.
                sReturn = sReturn.Replace("${" + (n + 1) + "}", sParameters[n].Replace(@"\", @"\/"));
             }
-            sReturn = sReturn.Replace(@"\/", @"\");
          }
          sReturn = sReturn.Replace("\\n", "\n");
          // "\0n" in a language string stands for a literal "\n".
          sReturn = sReturn.Replace("\\0n", "\\n");
+         if(null != sParameters) sReturn = sReturn.Replace(@"\/", @"\");
          return sReturn;
       }
 

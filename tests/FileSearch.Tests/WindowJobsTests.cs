@@ -116,9 +116,11 @@ namespace FileSearch.Tests
          MakeFile("x,alpha", 1);
          Search("alpha", "");
          SaveFileDialog sfdExport = ProgramHarness.Get<SaveFileDialog>(gfmMain, "sfdExportCsv");
-         sfdExport.InitialDirectory = gsRoot;
+         // The path's "\n" and "\0n" are shown as they are written.
+         Directory.CreateDirectory(Path.Combine(gsRoot, "notes", "0notes"));
+         sfdExport.InitialDirectory = gsRoot + "\\notes\\0notes";
          Menu("tsmiItemToolsExport", "Save", "OK");
-         string sCsv = Path.Combine(gsRoot, "alpha.csv");
+         string sCsv = gsRoot + "\\notes\\0notes/alpha.csv";
          // Opening the CSV is the last step, which Mono cannot do here: its error box ends the job.
          Assert.StartsWith("The results were exported to " + sCsv, ProgramHarness.glsBoxTexts[1]);
          string[] lsLines = File.ReadAllLines(sCsv);
