@@ -43,11 +43,6 @@ namespace FileSearch
          // Holds two slots: [0] is FullName and [1] is Description, which is also the order
          // written to the cache.
          sProperties = (string[])Array.CreateInstance(typeof(string), 2);
-         if(gdProperties.ContainsKey(sNtAccount)) {
-            sProperties = gdProperties[sNtAccount];
-            return true;
-         }
-
          lock(gdProperties) {
             if(gdProperties.ContainsKey(sNtAccount)) {
                sProperties = gdProperties[sNtAccount];
@@ -149,11 +144,6 @@ namespace FileSearch
          string[] sProperties;
          SecurityIdentifier siOwner = (SecurityIdentifier)fsFile.GetOwner(typeof(SecurityIdentifier));
          string sOwnerSid = siOwner.Value;
-         if(gdSidDetails.ContainsKey(sOwnerSid)) {
-            sOwner = gdSidDetails[sOwnerSid];
-            return true;
-         }
-
          lock(gdSidDetails) {
             if(gdSidDetails.ContainsKey(sOwnerSid)) {
                sOwner = gdSidDetails[sOwnerSid];

@@ -66,10 +66,7 @@ namespace FileSearch
       private string GetAssociationDesc(string sLowExtension, int nNbPass)
       {
          if(sLowExtension.Length == 0) return gsAssocNoExt;
-         // Unlocked fast path; the check is repeated under the lock so two threads cannot both Add
-         // the same key.
-         if(gdRegAssoc.ContainsKey(sLowExtension)) return gdRegAssoc[sLowExtension];
-
+         // The cache is read under the lock too, since another thread may Add to it meanwhile.
          lock(gdRegAssoc) {
             if(gdRegAssoc.ContainsKey(sLowExtension)) return gdRegAssoc[sLowExtension];
 
