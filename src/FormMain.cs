@@ -2653,7 +2653,7 @@ namespace FileSearch {
             // A null result, meaning the version could not be read, leads to the "no update"
             // message.
             string sLatestVersion = VerifyPage.GetLatestVersion("file-search");
-            if (sLatestVersion != null && string.Compare(Application.ProductVersion,sLatestVersion)<0) {
+            if (sLatestVersion != null && new Version(Application.ProductVersion) < new Version(sLatestVersion)) {
                 string[] sExistingUpdatePara = { sLatestVersion, };
                 if (MessageBox.Show(lib_Config.GetLocaleString("msgUpdateFound",sExistingUpdatePara),Application.ProductName,MessageBoxButtons.OKCancel,MessageBoxIcon.Exclamation) == DialogResult.Cancel) {
                     return;

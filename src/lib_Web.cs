@@ -330,7 +330,7 @@ namespace FileSearch
       public string GetLatestVersion( string sProjectName )
                     {
                     string sProjectUrl  = "http://sourceforge.net/projects/" + sProjectName + "/";
-                    string sFilesUrl    = sProjectUrl + "files/";
+                    string sFilesUrl    = (sProjectUrl + "files/").ToLower();
                     string sDownloadEnd = "/download";
                     // Lowercased, so the matched href and the returned version are lowercase.
                     string sLowPage     = FetchUrl( sProjectUrl ).ToLower();
@@ -378,10 +378,9 @@ namespace FileSearch
                   {
                   string sLatestVersion = GetLatestVersion( sProjectName );
 
-                     // Ordinal-culture string comparison, not a numeric version comparison.
-                     // Example: "1.10" sorts before "1.9". A null latest version compares lower,
-                     // so the result is false.
-                     return (String.Compare(Application.ProductVersion, sLatestVersion) < 0);
+                     // Compares the numbers part by part, so "1.10" is newer than "1.9". A null
+                     // latest version gives false.
+                     return (sLatestVersion != null && new Version(Application.ProductVersion) < new Version(sLatestVersion));
                   }
 
 
