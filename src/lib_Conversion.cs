@@ -24,7 +24,7 @@ namespace FileSearch
          int nSizeMethod = 0;
          long nSize = lSize * 100;
          
-         for (int nMethod = 0; nMethod < gsHumanSizeUnit.Length && nSize >= nRoundFactor; nMethod++) {
+         for (int nMethod = 0; nMethod < gsHumanSizeUnit.Length - 1 && nSize >= nRoundFactor; nMethod++) {
             nSizeMethod++;
             nSize = nSize / 1024;
          }
