@@ -273,6 +273,7 @@ namespace FileSearch
       /// </summary>
       private void AppendLine( string sLine, Exception ex )
                    {
+                   StreamWriter fs = null;
                       try
                       {
                bool        bSourceFileExists;
@@ -283,7 +284,7 @@ namespace FileSearch
 
                       // Encoding.Default is the system ANSI code page, so the file's bytes depend
                       // on the machine's regional settings.
-                      StreamWriter fs = new StreamWriter (gsLogFile,
+                      fs = new StreamWriter (gsLogFile,
                                                           true, // append
                                                           System.Text.Encoding.Default
                                                           );
@@ -346,12 +347,13 @@ namespace FileSearch
                       // WRITE RCD(s) TO FILE FS
                          lib_FileCsv.WriteFile (fs, lFields.ToArray(), -1);
 
-                         // Close is not reached if WriteFile throws, and the empty catch then
-                         // hides that failure.
                          fs.Close ();
 
                       }catch
                        {
+                         // A writer left open by a failed write is closed here, so the file is not
+                         // left locked.
+                         try { if (fs != null) fs.Close (); } catch { }
                        }
                   }
 
