@@ -53,11 +53,14 @@ namespace FileSearch
             oEntry = new DirectoryEntry("WinNT://" + sNtAccount.Replace('\\', '/'));
             if(null == oEntry) return false;
 
-            PropertyCollection oNtAccount = oEntry.Properties;
-            if(null == oNtAccount) return false;
+            // Disposed once its properties are read, so no directory handle is left open.
+            using(oEntry) {
+               PropertyCollection oNtAccount = oEntry.Properties;
+               if(null == oNtAccount) return false;
 
-            GetProperty(oNtAccount, "FullName", out sProperties[0]);
-            GetProperty(oNtAccount, "Description", out sProperties[1]);
+               GetProperty(oNtAccount, "FullName", out sProperties[0]);
+               GetProperty(oNtAccount, "Description", out sProperties[1]);
+            }
             // Marks the cache as changed so that CacheSave writes the new entry.
             gbDirty = true;
             gdProperties.Add(sNtAccount, sProperties);
@@ -91,7 +94,6 @@ namespace FileSearch
             }
          } catch 
          {
-            gdProperties.Clear();
             Dictionary<string, string> dTmp = new Dictionary<string, string>();
             lib_Config.WriteConfig(dTmp, gsCacheFile, ';', gsCacheHeader);
          }
