@@ -1553,6 +1553,7 @@ namespace FileSearch {
             // Only the combo items are rebuilt. gdPath keeps its display-to-tag pairs across
             // reloads, and ContainsKey below prevents duplicate-key exceptions.
             cbxPath.Items.Clear();
+            glsPathEmpty.Clear();
             List<string> lsDirectoriesList = lib_Config.ReadConfig(sDirectoriesList);
             string[] sLogicalDrives = Directory.GetLogicalDrives();
             int[] nAllHddDriveType = { (int)DriveType.Fixed, (int)DriveType.Ram };
@@ -2248,10 +2249,11 @@ namespace FileSearch {
                     List<string> lsWords = new List<string>();
                     if (rdbSmRegExp.Checked)
                     {
-                        // Patterns are lowercased, and the names are presumably matched in
-                        // lowercase. ECMAScript limits the syntax and makes \w and \d ASCII-only.
+                        // Patterns ignore case, as the names are matched in lowercase; the pattern
+                        // itself is not lowercased, so "\D" or "\S" keep their meaning.
+                        // ECMAScript limits the syntax and makes \w and \d ASCII-only.
                         // An invalid pattern throws here, and btnSearch_Click logs it.
-                        glreSearch.Add(new Regex(sCur.ToLower(), RegexOptions.ECMAScript));
+                        glreSearch.Add(new Regex(sCur, RegexOptions.ECMAScript | RegexOptions.IgnoreCase));
                     }
                     else
                     {
