@@ -2365,14 +2365,14 @@ namespace FileSearch {
 
                         string sCurTruncated = sCur.Substring(0,nSlashToScan).ToLower()+"\\";
                         bool bCurNotFound = true;
-                        int nCurBriker = -1;
+                        int nCurJob = -1;
                         // Stops at the first job that already holds a path under the same root.
                         // bCurNotFound ends the outer loop, and break ends the inner loop.
-                        for (int nBrike=0; nBrike<llsPathJob.Count && bCurNotFound!=false; nBrike++) {
-                            for (int nBrikeAll=0; nBrikeAll<llsPathJob[nBrike].Count; nBrikeAll++) {
-                                string sBrikeCur = llsPathJob[nBrike][nBrikeAll][0]+"\\";
-                                if (sBrikeCur.StartsWith(sCurTruncated)) {
-                                    nCurBriker = nBrike;
+                        for (int nJob=0; nJob<llsPathJob.Count && bCurNotFound!=false; nJob++) {
+                            for (int nJobPath=0; nJobPath<llsPathJob[nJob].Count; nJobPath++) {
+                                string sJobPathCur = llsPathJob[nJob][nJobPath][0]+"\\";
+                                if (sJobPathCur.StartsWith(sCurTruncated)) {
+                                    nCurJob = nJob;
                                     bCurNotFound = false;
                                     break;
                                 }
@@ -2381,7 +2381,7 @@ namespace FileSearch {
 
                         // With method 2, if no job matches this drive, the loop looks for another
                         // drive letter on the same physical disk. It then joins that drive's job.
-                        if (nCurBriker==-1 && gnJobsShareMethod==2)
+                        if (nCurJob==-1 && gnJobsShareMethod==2)
                         {
                             bool bSkip=true;
                             for (int nDisk=0; nDisk<gsPathInSameJob.Length && bSkip!=false; nDisk++) {
@@ -2395,11 +2395,11 @@ namespace FileSearch {
                                             if (nTruncated != nDiskPath) {
                                                 sCurTruncated = gsPathInSameJob[nDisk][nTruncated];
                                                 bCurNotFound = true;
-                                                for (int nBriker=0; nBriker<llsPathJob.Count && bCurNotFound!=false; nBriker++) {
-                                                    for (int nBrikeAll=0; nBrikeAll<llsPathJob[nBriker].Count; nBrikeAll++) {
-                                                        string sBrikeCur = llsPathJob[nBriker][nBrikeAll][0]+"\\";
-                                                        if (sBrikeCur.StartsWith(sCurTruncated)) {
-                                                            nCurBriker = nBriker;
+                                                for (int nJob=0; nJob<llsPathJob.Count && bCurNotFound!=false; nJob++) {
+                                                    for (int nJobPath=0; nJobPath<llsPathJob[nJob].Count; nJobPath++) {
+                                                        string sJobPathCur = llsPathJob[nJob][nJobPath][0]+"\\";
+                                                        if (sJobPathCur.StartsWith(sCurTruncated)) {
+                                                            nCurJob = nJob;
                                                             bCurNotFound = false;
                                                             break;
                                                         }
@@ -2416,16 +2416,16 @@ namespace FileSearch {
                         
                         // Holds the lowercased path for root matching and the original path for
                         // the searcher. Only index 1 is handed to JobSearcher.
-                        string[] sRawCurNotFound = { sCur.ToLower(), sCur, };
-                        if (nCurBriker==-1)
+                        string[] sRawCur = { sCur.ToLower(), sCur, };
+                        if (nCurJob==-1)
                         {
-                            List<string[]> loLessonCur = new List<string[]>();
-                            loLessonCur.Add(sRawCurNotFound);
-                            llsPathJob.Add(loLessonCur);
+                            List<string[]> loNewJob = new List<string[]>();
+                            loNewJob.Add(sRawCur);
+                            llsPathJob.Add(loNewJob);
                         }
                         else
                         {
-                            llsPathJob[nCurBriker].Add(sRawCurNotFound);
+                            llsPathJob[nCurJob].Add(sRawCur);
                         }
                     }
                 } else {
