@@ -1079,8 +1079,7 @@ namespace FileSearch {
                 return;
             }
             
-            int nListSearchInResults = (int)eList.ResultSearch;
-            SaveUserEntry(nListSearchInResults);
+            SaveUserEntry((int)eList.ResultSearch);
             int nLastRow = -1;
             bool bRestartInBeginning = true;
 
@@ -1491,7 +1490,7 @@ namespace FileSearch {
         /// after the locale is loaded and before FormMain is constructed.
         /// </summary>
         public static void SetLangVars() {
-            string[] gsColLabel = {
+            gsColLabel = new string[] {
                 lib_Config.GetLocaleString("colLabelFile"),
                 lib_Config.GetLocaleString("colLabelPath"),
                 lib_Config.GetLocaleString("colLabelType"),
@@ -1504,8 +1503,7 @@ namespace FileSearch {
                 lib_Config.GetLocaleString("colLabelNtAccountDesc"),
                 lib_Config.GetLocaleString("colLabelAttributs"),
             };
-            FormMain.gsColLabel = gsColLabel;
-            string[] gsFileAttrDesc = {
+            gsFileAttrDesc = new string[] {
                 lib_Config.GetLocaleString("fileAttrReadOnly"),
                 lib_Config.GetLocaleString("fileAttrHidden"),
                 lib_Config.GetLocaleString("fileAttrSystem"),
@@ -1518,7 +1516,6 @@ namespace FileSearch {
                 lib_Config.GetLocaleString("fileAttrSparseFile"),
                 lib_Config.GetLocaleString("fileAttrTemporary"),
             };
-            FormMain.gsFileAttrDesc = gsFileAttrDesc;
         }
 
         /// <summary>
@@ -1880,8 +1877,8 @@ namespace FileSearch {
                 }
             }
             List<string> lsAll = new List<string>();
-            lsAll.AddRange(lsTop.ToArray());
-            lsAll.AddRange(lsBottom.ToArray());
+            lsAll.AddRange(lsTop);
+            lsAll.AddRange(lsBottom);
             // Removes from index nNbMaxLines until the count fits. With 22 items and a limit of
             // 20, indexes 20 and 21 go.
             while (lsAll.Count > nNbMaxLines) {
@@ -1923,8 +1920,8 @@ namespace FileSearch {
             }
 
             List<string> lsAll = new List<string>();
-            lsAll.AddRange(lsTop.ToArray());
-            lsAll.AddRange(lsBottom.ToArray());
+            lsAll.AddRange(lsTop);
+            lsAll.AddRange(lsBottom);
 
             List<string> loRawSaved = new List<string>();
             cbxCur.Items.Clear();
@@ -2269,8 +2266,7 @@ namespace FileSearch {
                 
                 // History is saved before the extension text is parsed, so even a search that
                 // fails later updates the lists.
-                int nListToSave = (int)eList.File | (int)eList.Extension | (int)eList.Path;
-                SaveUserEntry(nListToSave);
+                SaveUserEntry((int)eList.File | (int)eList.Extension | (int)eList.Path);
                 
                 string sExtensions = cbxFileExt.Text.Trim().ToLower();
                 string sExtensionsValue = GetUserValue(sExtensions).Trim();

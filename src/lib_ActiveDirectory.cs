@@ -42,7 +42,7 @@ namespace FileSearch
       {
          // Holds two slots: [0] is FullName and [1] is Description, which is also the order
          // written to the cache.
-         sProperties = (string[])Array.CreateInstance(typeof(string), 2);
+         sProperties = new string[2];
          lock(gdProperties) {
             if(gdProperties.ContainsKey(sNtAccount)) {
                sProperties = gdProperties[sNtAccount];
@@ -152,7 +152,7 @@ namespace FileSearch
                return true;
             }
             
-            sOwner = (string[])Array.CreateInstance(typeof(string), 4);
+            sOwner = new string[4];
             sOwner[0] = sOwnerSid;
 
             NTAccount oOwner;

@@ -398,9 +398,8 @@ namespace FileSearch
       /// </summary>
       public static Process ClearMyTracks( int nWhatToCleanMask )
                     { // See geClearMyTracksItem for mask values
-                    string[] lsCommand = new string[] { "rundll32.exe",
-                                                        "InetCpl.cpl,ClearMyTracksByProcess " + nWhatToCleanMask.ToString() };
-                    ProcessStartInfo psiStartInfo = new ProcessStartInfo(lsCommand[0], lsCommand[1]);
+                    ProcessStartInfo psiStartInfo = new ProcessStartInfo("rundll32.exe",
+                                                                         "InetCpl.cpl,ClearMyTracksByProcess " + nWhatToCleanMask.ToString());
 
                        psiStartInfo.WindowStyle = ProcessWindowStyle.Minimized;
 
