@@ -1597,8 +1597,8 @@ namespace FileSearch {
                         // Lists each non-banned drive as its own entry. The entry maps back to the
                         // "<allDrives>" tag, so the history file keeps the tag rather than single
                         // letters.
-                        for (int nAllDriveType=0; nAllDriveType<sLogicalDrives.Length; nAllDriveType++) {
-                            string sCurrentDrive = sLogicalDrives[nAllDriveType];
+                        for (int nDrive=0; nDrive<sLogicalDrives.Length; nDrive++) {
+                            string sCurrentDrive = sLogicalDrives[nDrive];
                             DriveInfo diDrive = new DriveInfo(sCurrentDrive);
                             bDirBan = false;
                             for (int nB=0; nB<sBannedDir.Length; nB++) {
@@ -1695,8 +1695,8 @@ namespace FileSearch {
         private void ComboBoxAddDrivesSuite(string[] sLogicalDrives, string[] sBannedDir, string sLabel, int[] nDriveType, string sFilesystem, string sDirTag) {
             string sDriveList = string.Empty;
 
-            for (int nAllDriveType=0; nAllDriveType<sLogicalDrives.Length; nAllDriveType++) {
-                string sCurrentDrive = sLogicalDrives[nAllDriveType];
+            for (int nDrive=0; nDrive<sLogicalDrives.Length; nDrive++) {
+                string sCurrentDrive = sLogicalDrives[nDrive];
                 bool bDirBan = false;
                 for (int nB=0; nB<sBannedDir.Length; nB++) {
                     if (sBannedDir[nB] == sCurrentDrive) {
@@ -1923,28 +1923,28 @@ namespace FileSearch {
             lsAll.AddRange(lsTop);
             lsAll.AddRange(lsBottom);
 
-            List<string> loRawSaved = new List<string>();
+            List<string> lsRawSaved = new List<string>();
             cbxCur.Items.Clear();
             foreach (string sAllCur in lsAll) {
                 string sAllCurRaw = gdPath[sAllCur];
                 // Stops when nNbMaxLines distinct tags are kept and the next label would add a new
                 // tag. Further labels of an already kept tag are still shown.
-                if (loRawSaved.Count == nNbMaxLines && !loRawSaved.Contains(sAllCurRaw)) {
+                if (lsRawSaved.Count == nNbMaxLines && !lsRawSaved.Contains(sAllCurRaw)) {
                     break;
                 }
                 cbxCur.Items.Add(sAllCur);
-                if (!loRawSaved.Contains(sAllCurRaw)) {
-                    loRawSaved.Add(sAllCurRaw);
+                if (!lsRawSaved.Contains(sAllCurRaw)) {
+                    lsRawSaved.Add(sAllCurRaw);
                 }
             }
             // Fills the remaining slots with tags that currently have no drives, so those tags
             // stay in the file. Example: with a limit of 20, 18 kept tags and 3 empty tags, the
             // first 2 empty tags are added.
-            for (int nP=0; nP<nNbMaxLines-loRawSaved.Count && nP<glsPathEmpty.Count; nP++) {
-                loRawSaved.Add(glsPathEmpty[nP]);
+            for (int nP=0; nP<nNbMaxLines-lsRawSaved.Count && nP<glsPathEmpty.Count; nP++) {
+                lsRawSaved.Add(glsPathEmpty[nP]);
             }
 
-            return loRawSaved;
+            return lsRawSaved;
         }
         
         /// <summary>
@@ -2500,7 +2500,7 @@ namespace FileSearch {
 
         private void ResultOpen(bool bSelectOnly) {
 
-            List<string> sPathToOpen = new List<string>();
+            List<string> lsPathToOpen = new List<string>();
             foreach (DataGridViewCell dgvCellCur in dgvResults.SelectedCells) {
                 int nRowIndex = dgvCellCur.RowIndex;
                 DataGridViewRow dvrCur = dgvResults.Rows[nRowIndex];
@@ -2514,13 +2514,13 @@ namespace FileSearch {
                     sFullPath = sResPath + "\\" + dvrCur.Cells[(int)eColResults.File].Value.ToString();
                 }
                 // Duplicates are dropped, so several selected cells of one row open the file once.
-                if (sFullPath.Length > 0 && !sPathToOpen.Contains(sFullPath)) {
-                    sPathToOpen.Add(sFullPath);
+                if (sFullPath.Length > 0 && !lsPathToOpen.Contains(sFullPath)) {
+                    lsPathToOpen.Add(sFullPath);
                 }
             }
             // Asks before opening more than one item.
-            if (sPathToOpen.Count > 1) {
-                string[] sLabelPara = { sPathToOpen.Count.ToString(), };
+            if (lsPathToOpen.Count > 1) {
+                string[] sLabelPara = { lsPathToOpen.Count.ToString(), };
                 if (MessageBox.Show(lib_Config.GetLocaleString("askOpenSelected", sLabelPara), Application.ProductName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel) {
                     return;
                 }
@@ -2529,7 +2529,7 @@ namespace FileSearch {
             // Failures are collected and reported once, so one bad path does not stop the others.
             List<Exception> loErrOpening = new List<Exception>();
 
-            foreach (string sOpenCur in sPathToOpen) {
+            foreach (string sOpenCur in lsPathToOpen) {
                 try {
                     if (bSelectOnly) {
                         lib_Shell.DocumentSelect(sOpenCur);
@@ -2555,14 +2555,14 @@ namespace FileSearch {
             string sFileDetails = string.Empty;
             DataGridViewRow dvrCur = dgvResults.Rows[dvscCellSelected[0].RowIndex];
             bool bStarted = false;
-            for (int nR=0; nR<dvrCur.Cells.Count; nR++) {
+            for (int nCol=0; nCol<dvrCur.Cells.Count; nCol++) {
                 // Columns flagged 4096 are skipped, and empty cells add nothing.
-                if ((gnColAttribute[nR] & 4096) != 4096) {
-                    object cCell = dvrCur.Cells[nR].Value;
+                if ((gnColAttribute[nCol] & 4096) != 4096) {
+                    object cCell = dvrCur.Cells[nCol].Value;
                     if (cCell != null) {
                         string sCell = cCell.ToString();
                         if (sCell.Length > 0) {
-                            if ((gnColAttribute[nR] & 16384) == 16384) {
+                            if ((gnColAttribute[nCol] & 16384) == 16384) {
                                 if (!bStarted) {
                                     sFileDetails += " (";
                                     bStarted = true;
@@ -2572,9 +2572,9 @@ namespace FileSearch {
                                     sFileDetails += ")";
                                     bStarted = false;
                                 }
-                                sFileDetails += "\n" + gsColLabel[nR] + " : ";
+                                sFileDetails += "\n" + gsColLabel[nCol] + " : ";
                             }
-                            if ((gnColAttribute[nR] & 8192) == 8192) {
+                            if ((gnColAttribute[nCol] & 8192) == 8192) {
                                 sFileDetails += GetAttrMarkers(sCell);
                             } else {
                                 sFileDetails += sCell;
@@ -2636,8 +2636,8 @@ namespace FileSearch {
             try {
                 lib_Shell.DocumentOpen(sCsvPath);
             } catch (Exception fault) {
-                string[] sSafePath = { sCsvPath, };
-                Program.gLibLog.CatchError(lib_Config.GetLocaleString("errExportFailed", sSafePath), fault);
+                string[] sExportFailedPara = { sCsvPath, };
+                Program.gLibLog.CatchError(lib_Config.GetLocaleString("errExportFailed", sExportFailedPara), fault);
             }
         }
 

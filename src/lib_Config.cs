@@ -191,16 +191,16 @@ namespace FileSearch
          // per-user file is optional and its values override.
          gdSettings = lib_Config.ReadConfig(gsExecPath + gsDefaultConfSettings, gcDefaultSeparator);
 
-         Dictionary<string, string> ls_UserData = new Dictionary<string, string>();
+         Dictionary<string, string> dUserData = new Dictionary<string, string>();
          try {
-            ls_UserData = lib_Config.ReadConfig(UserAppDataFile(gsDefaultConfSettings), gcDefaultSeparator);
+            dUserData = lib_Config.ReadConfig(UserAppDataFile(gsDefaultConfSettings), gcDefaultSeparator);
          } catch {
          }
-         foreach(string sKey in ls_UserData.Keys) {
+         foreach(string sKey in dUserData.Keys) {
             if(gdSettings.ContainsKey(sKey)) {
-               gdSettings[sKey] = ls_UserData[sKey];
+               gdSettings[sKey] = dUserData[sKey];
             } else {
-               gdSettings.Add(sKey, ls_UserData[sKey]);
+               gdSettings.Add(sKey, dUserData[sKey]);
             }
          }
       }
@@ -294,17 +294,17 @@ namespace FileSearch
 
       public bool LoadLangConfig(string[] sConfFileLang, string sVarLocale, char cSeparator)
       {
-         List<string[]> dDatas = new List<string[]>();
+         List<string[]> lsDatas = new List<string[]>();
          for(int nTmp = 0; nTmp < sConfFileLang.Length; nTmp++) {
             // Later files add rows, but because Convert keeps the first key, earlier files take
             // precedence.
             string sFile = sConfFileLang[nTmp].Replace(sVarLocale, gsLocaleId);
             if(!File.Exists(sFile)) continue;
-            lib_Config.ReadConfig(dDatas, sFile, 2, cSeparator);
+            lib_Config.ReadConfig(lsDatas, sFile, 2, cSeparator);
          }
 
-         if(dDatas.Count == 0) return false;
-         gdLang = lib_Config.Convert(dDatas);
+         if(lsDatas.Count == 0) return false;
+         gdLang = lib_Config.Convert(lsDatas);
          return true;
       }
 
