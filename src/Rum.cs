@@ -70,9 +70,9 @@ namespace FileSearch
         /// Rounds to the nearest whole second. The result is negative when the first date is
         /// earlier.
         /// </summary>
-        public static long DurationSec( DateTime dLater, DateTime dEariler )
+        public static long DurationSec( DateTime dLater, DateTime dEarlier )
         {
-            return (long) Math.Round( dLater.Subtract(dEariler).TotalSeconds );
+            return (long) Math.Round( dLater.Subtract(dEarlier).TotalSeconds );
         }
 
 
